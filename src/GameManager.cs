@@ -553,7 +553,7 @@ public class GameManager : MonoBehaviour {
  }
  public void stopCar()
  {
-  StartCoroutine(increaseDrag());
+  StartCoroutine("increaseDrag");
  }
     IEnumerator increaseDrag()
  {
@@ -570,8 +570,8 @@ public class GameManager : MonoBehaviour {
  }
  public void decreaseDrag()
  {
-  // Drag is reset to 0 regardless of whether a braking coroutine is still adding to it.
-  StopCoroutine(increaseDrag());
+  // Stops the braking coroutine by name, so the drag stays 0 after release.
+  StopCoroutine("increaseDrag");
   if (currentCar != null)
    currentCar.transform.parent.GetComponent<Rigidbody>().drag = 0;
  }

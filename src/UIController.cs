@@ -77,8 +77,9 @@ public class UIController : MonoBehaviour
 
 	void Start ()
 	{
-		// Runs before isSteering is reset below, so it flips whatever value the static kept from
-		// the previous scene.
+		// isSteering is static, so it is reset first; ChangeDriveInput then flips it and the shown
+		// controls together.
+		isSteering = true;
 		ChangeDriveInput ();
 
 		// The level starts frozen. In this class only ResumeGame and OpenCloseInventory set time
@@ -89,8 +90,6 @@ public class UIController : MonoBehaviour
 		PlayerPrefs.SetInt ("GPToLS", 0);
 
 		gm = GameManager.GM;
-
-		isSteering = true;
 
 		StartCoroutine ("StartingShashka");
 
