@@ -32,6 +32,8 @@ static class Game
         return Play(commands);
     }
 
+    public static int Count(string output, string line) => output.Split(line).Length - 1;
+
     public static void Before(string output, string first, string then)
     {
         Assert.Contains(first, output);

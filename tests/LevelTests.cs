@@ -6,8 +6,6 @@ public class LevelTests
 {
     static GameManager GM => GameManager.GM;
 
-    static int Count(string output, string line) => output.Split(line).Length - 1;
-
     [Fact]
     public void LevelStartsFrozenBehindTutorialWithCashTimerAndDriveControls()
     {
@@ -44,7 +42,7 @@ public class LevelTests
         Assert.InRange(GM.Level_clockTime, 57.4f, 57.6f);
         output = Game.Play("GameManager.StartTimer", "wait 57", "wait 8");
         Assert.Contains("Timer: 00:00", output);
-        Assert.Equal(1, Count(output, "LevelFailedPanel shown"));
+        Assert.Equal(1, Game.Count(output, "LevelFailedPanel shown"));
         Assert.DoesNotContain("LevelFailedPanel hidden", output);
     }
 
@@ -249,7 +247,7 @@ public class LevelTests
         string output = Game.Load(2, "wait 4.9");
         Assert.DoesNotContain("ambient light", output);
         output = Game.Play("wait 5.9");
-        Assert.Equal(4, Count(output, "RenderSettings ambient light RGB(1.0, 1.0, 1.0)"));
-        Assert.Equal(4, Count(output, "RenderSettings ambient light RGB(0.5, 0.5, 0.5)"));
+        Assert.Equal(4, Game.Count(output, "RenderSettings ambient light RGB(1.0, 1.0, 1.0)"));
+        Assert.Equal(4, Game.Count(output, "RenderSettings ambient light RGB(0.5, 0.5, 0.5)"));
     }
 }

@@ -76,7 +76,7 @@ public class MenuTests
         Assert.Contains("Open https://play.google.com/store/apps/dev?id=0000000000000000000", output);
         Assert.Contains("Open https://play.google.com/store/apps/details?id=com.example.game", output);
         Assert.Contains("Open http://games.example/privacy.html", output);
-        Assert.Equal(4, output.Split("MainMenu plays Button_Sound").Length - 1);
+        Assert.Equal(4, Game.Count(output, "MainMenu plays Button_Sound"));
     }
 
     [Fact]
