@@ -195,8 +195,9 @@ public class GameManager : MonoBehaviour {
  public void CheckObjectives()
  {
   // Exact equality means the level completes only on the kill that reaches levelEnemies, not on
-  // later ones.
+  // later ones; the flag is cleared so that a later cash pickup does not complete it again.
   if(allKilledComplete && enemiesDefeated == levelEnemies){
+   allKilledComplete = false;
    StartCoroutine("LevelComplete",1);
   }
  }
