@@ -476,12 +476,13 @@ public class GameManager : MonoBehaviour {
   ZoomIn = Condition;
   if (ZoomIn)
   {
-   StartCoroutine(_zoomIn()); 
+   StopCoroutine("_zoomIn");
+   StartCoroutine("_zoomIn"); 
   }
   else
   {
    // StopCoroutine with a new enumerator does not stop the running one; the loop actually ends
-   // because ZoomIn is now false.
+   // because ZoomIn is now false, and a new press stops it by name before it starts again.
    StopCoroutine(_zoomIn()); 
   }
  }
@@ -490,7 +491,8 @@ public class GameManager : MonoBehaviour {
   ZoomOut = Condition;
   if (ZoomOut)
   {
-   StartCoroutine(_zoomOut());
+   StopCoroutine("_zoomOut");
+   StartCoroutine("_zoomOut");
   }
   else
   {
@@ -507,7 +509,7 @@ public class GameManager : MonoBehaviour {
    {
     player_Cam.GetComponent<v3rdPersonCamera>().lerpState.defaultDistance -= 0.5f;
     yield return new WaitForSeconds(0.5f);
-    StartCoroutine(_zoomIn());
+    StartCoroutine("_zoomIn");
    }
   }
   else
@@ -532,7 +534,7 @@ public class GameManager : MonoBehaviour {
     // From 4 with maxDistance 6, four steps reach the limit and then disable the zoom out button.
     player_Cam.GetComponent<v3rdPersonCamera>().lerpState.defaultDistance += 0.5f;
     yield return new WaitForSeconds(0.5f);
-    StartCoroutine(_zoomOut());
+    StartCoroutine("_zoomOut");
    }
   }
   else

@@ -206,6 +206,9 @@ public class LevelTests
         Assert.Contains("ZoomIn enabled", output);
         Assert.Equal(6, distance.defaultDistance);
         Assert.Contains("ZoomOut disabled", output);
+        Game.Play("GameManager.zoomOut_btn false", "GameManager.zoomIn_btn true", "wait 0.1", "GameManager.zoomIn_btn false",
+            "wait 0.1", "GameManager.zoomIn_btn true", "wait 0.6");
+        Assert.Equal(4.5f, distance.defaultDistance);
     }
 
     [Fact]
