@@ -21,13 +21,13 @@ public class loading : MonoBehaviour
         Screen.SetResolution(1024,576, true);
         
         if(MainMenuController.DirectLS == false) {
-            StartCoroutine(st());  
+            StartCoroutine(Splash());  
         } else {
             DirectLS();        
         }
         
     }
-    private IEnumerator st()
+    private IEnumerator Splash()
     {
         if(isSecondLoad == false) { 
             //Main Menu Scene
