@@ -78,15 +78,15 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        Transform up;
+        Transform parentTransform;
         readonly List<Transform> children = new List<Transform>();
         public Vector3 position;
         public Vector3 forward;
 
         public Transform parent
         {
-            get => up;
-            set { up?.children.Remove(this); up = value; value?.children.Add(this); }
+            get => parentTransform;
+            set { parentTransform?.children.Remove(this); parentTransform = value; value?.children.Add(this); }
         }
 
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
